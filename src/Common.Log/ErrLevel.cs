@@ -1,0 +1,8 @@
+namespace Common.Log
+{
+    public enum ErrLevel
+    {
+        Info,
+        Error
+    }
+}

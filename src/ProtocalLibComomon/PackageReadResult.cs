@@ -1,0 +1,9 @@
+namespace ProtocalLibComomon
+{
+    public class PackageReadResult
+    {
+        public byte[] Data { get; set; }
+
+        public PackageResult State { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ProtocalLibComomon
+{
+    public enum PackageResult
+    {
+        Unknown,
+        Succeed,
+        FailedToSend,
+        ParamError,
+        ToolNotConnected
+    }
+}

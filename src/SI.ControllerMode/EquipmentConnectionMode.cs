@@ -1,0 +1,8 @@
+namespace SI.ControllerMode
+{
+    public enum EquipmentConnectionMode
+    {
+        NetSelfTestModeConfig,
+        SerialSelfTestModeConfig
+    }
+}
