@@ -114,13 +114,13 @@ namespace FourthGenProtocolLib
                 {
                     package.Length += (16 - remain);
                 }
-                buffer = NormalSingleton<FourthGenerationScanBoardAccessor>.Instance.ReadDataWithDevice(package.TagAddr,
-                    (ushort)package.Length, (ushort)package.ScanBoardIndex, "", (byte)package.Type, 500);
+                buffer = NormalSingleton<FourthGenerationScanBoardAccessor>.Instance.ReadDataWithOffsetAndDevice(package.TagAddr,
+                  (ushort)package.Length, package.Offset, (ushort)package.ScanBoardIndex, "", (byte)package.Type, 500);
             }
             else
             {
-                buffer = NormalSingleton<FourthGenerationScanBoardAccessor>.Instance.ReadDataWithOffsetAndDevice(package.TagAddr,
-                  (ushort)package.Length, package.Offset, (ushort)package.ScanBoardIndex, "", (byte)package.Type, 500);
+                buffer = NormalSingleton<FourthGenerationScanBoardAccessor>.Instance.ReadDataWithDevice(package.TagAddr,
+                    (ushort)package.Length, (ushort)package.ScanBoardIndex, "", (byte)package.Type, 500);
             }
             bool result = buffer.Length == package.Length;
             DeviceLogHelper.DeviceLog.LogResult(result);

@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Linq;
+using FourthGenProtocolLib;
+using ProtocalLibComomon;
+using SI.ControllerMode;
+using SI.ControllerMode.Equipment;
+using Xunit;
+
+namespace FourthGenProtocolLib.Tests
+{
+    public class DataAccessorTests
+    {
+        private class Card : AbstractEquipment
+        {
+        }
+
+        private static readonly IDataAccessor Accessor = new DataAccessor();
+
+        private static readonly List<AbstractEquipment> Cards = new List<AbstractEquipment>()
+        {
+            new Card() { Id = 1, IpAddress = "127.0.0.1", OutputId = 1, Index = 0 },
+            new Card() { Id = 2, IpAddress = "127.0.0.1", OutputId = 1, Index = 1 }
+        };
+
+        private static void Select(EquipmentConnectionMode mode, bool isPublicDevice, bool isBroadcast = false)
+        {
+            SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode = mode;
+            SelectedEquipmentManager.Instance.SelectedEquipmentList = isPublicDevice ? Cards : new List<AbstractEquipment>();
+            SelectedEquipmentManager.Instance.IsBroadcast = isPublicDevice && isBroadcast;
+            SelectedEquipmentManager.Instance.IsPortMode = false;
+        }
+
+        private static void SendAndReadBack(bool isPublicDevice, bool isBroadcast, uint tagAddr, int offset, byte[] expected)
+        {
+            byte[] data = { 1, 2, 3, 4, 5 };
+            PackageRequestV4 package = new PackageRequestV4() { DataFour = data, TagAddr = tagAddr, Offset = offset };
+            PackageResult result = isPublicDevice ? Accessor.SendData(package) : Accessor.SendDataNew(package, false, Cards, isBroadcast);
+            Assert.Equal(PackageResult.Succeed, result);
+            foreach (AbstractEquipment card in Cards)
+            {
+                PackageReadResult read = Accessor.ReadData(new PackageRequestV4() { TagAddr = tagAddr, Offset = offset, Length = data.Length }, false, card);
+                Assert.Equal(PackageResult.Succeed, read.State);
+                Assert.Equal(expected, read.Data);
+            }
+        }
+
+        [Theory]
+        [InlineData(true, false, 0x1000u)]
+        [InlineData(true, true, 0x1001u)]
+        [InlineData(false, false, 0x1002u)]
+        [InlineData(false, true, 0x1003u)]
+        public void SendData_OverNetworkController_ReachesEveryCard(bool isPublicDevice, bool isBroadcast, uint tagAddr)
+        {
+            Select(EquipmentConnectionMode.NetSelfTestModeConfig, isPublicDevice, isBroadcast);
+            SendAndReadBack(isPublicDevice, isBroadcast, tagAddr, -1, new byte[] { 1, 2, 3, 4, 5 });
+        }
+
+        [Theory]
+        [InlineData(true, false, 0x2000u, 32)]
+        [InlineData(false, true, 0x2001u, 32)]
+        [InlineData(true, false, 0x2002u, -1)]
+        [InlineData(false, false, 0x2003u, -1)]
+        public void SendData_OverSerialLink_ReadsBackAtItsOffset(bool isPublicDevice, bool isBroadcast, uint tagAddr, int offset)
+        {
+            Select(EquipmentConnectionMode.SerialSelfTestModeConfig, isPublicDevice, isBroadcast);
+            // 带偏移的回读长度补齐到16的倍数
+            byte[] expected = offset < 0 ? new byte[] { 1, 2, 3, 4, 5 } : new byte[] { 1, 2, 3, 4, 5 }.Concat(new byte[11]).ToArray();
+            SendAndReadBack(isPublicDevice, isBroadcast, tagAddr, offset, expected);
+        }
+    }
+}
