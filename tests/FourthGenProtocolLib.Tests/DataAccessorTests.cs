@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using FourthGenProtocolLib;
+using FourthGenProtocolLib.Common;
 using ProtocalLibComomon;
 using SI.ControllerMode;
 using SI.ControllerMode.Equipment;
@@ -11,6 +13,10 @@ namespace FourthGenProtocolLib.Tests
     public class DataAccessorTests
     {
         private class Card : AbstractEquipment
+        {
+        }
+
+        private class OtherPackage : IPackage
         {
         }
 
@@ -66,6 +72,49 @@ namespace FourthGenProtocolLib.Tests
             // 带偏移的回读长度补齐到16的倍数
             byte[] expected = offset < 0 ? new byte[] { 1, 2, 3, 4, 5 } : new byte[] { 1, 2, 3, 4, 5 }.Concat(new byte[11]).ToArray();
             SendAndReadBack(isPublicDevice, isBroadcast, tagAddr, offset, expected);
+        }
+
+        [Fact]
+        public void SendData_InPortMode_SendsPackageAsV4Bin()
+        {
+            Select(EquipmentConnectionMode.NetSelfTestModeConfig, true);
+            SelectedEquipmentManager.Instance.IsPortMode = true;
+            PackageRequestV4 package = new PackageRequestV4() { DataFour = new byte[] { 1, 2, 3 }, TagAddr = 0x3000, Offset = -1 };
+            Assert.Equal(PackageResult.Succeed, Accessor.SendData(package));
+            Assert.Equal(1002, BitConverter.ToUInt16(package.DataFour, 0));
+        }
+
+        [Fact]
+        public void SendBinData_ToHandedInCards_SendsV4BinAndFailsOnRefusedBin()
+        {
+            Select(EquipmentConnectionMode.NetSelfTestModeConfig, false);
+            PackageRequestV4 package = new PackageRequestV4() { DataFour = new byte[] { 1, 2, 3 }, TagAddr = 0x3100, Offset = -1 };
+            Assert.Equal(PackageResult.FailedToSend, Accessor.SendBinData(package, false, Cards));
+            Assert.Equal(PackageResult.Succeed, Accessor.SendBinData(package.ToBinPackage(), false, Cards));
+        }
+
+        [Fact]
+        public void Jobs_RefuseWrongPackagesAndMissingEquipment()
+        {
+            Select(EquipmentConnectionMode.NetSelfTestModeConfig, false);
+            PackageRequestV4 empty = new PackageRequestV4() { DataFour = new byte[0] };
+            Assert.Equal(PackageResult.ParamError, Accessor.SendData(new OtherPackage()));
+            Assert.Equal(PackageResult.ParamError, Accessor.SendData(empty));
+            Assert.Equal(PackageResult.ParamError, Accessor.SendBinData(new OtherPackage()));
+            Assert.Equal(PackageResult.ParamError, Accessor.SendBinData(empty));
+            Assert.Equal(PackageResult.ParamError, Accessor.ReadData(new OtherPackage()).State);
+
+            PackageRequestV4 package = new PackageRequestV4() { DataFour = new byte[] { 1 }, TagAddr = 0x3200, Length = 1 };
+            Assert.Equal(PackageResult.ToolNotConnected, Accessor.SendBinData(package));
+            Assert.Equal(PackageResult.ToolNotConnected, Accessor.SendBinData(package, false, null));
+            Assert.Equal(PackageResult.ToolNotConnected, Accessor.ReadData(package).State);
+            foreach (EquipmentConnectionMode mode in new[] { EquipmentConnectionMode.NetSelfTestModeConfig, EquipmentConnectionMode.SerialSelfTestModeConfig })
+            {
+                SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode = mode;
+                Assert.Equal(PackageResult.ToolNotConnected, Accessor.SendData(package));
+                Assert.Equal(PackageResult.ToolNotConnected, Accessor.SendData(package, false, null));
+                Assert.Equal(PackageResult.ToolNotConnected, Accessor.ReadData(package, false, null).State);
+            }
         }
     }
 }
