@@ -21,8 +21,9 @@ namespace SI.ControllerMode.XxController
             {
                 return false;
             }
+            int blockCount = BitConverter.ToUInt16(bin, 3);
             int position = HeadLength;
-            for (int i = 0; i < BitConverter.ToUInt16(bin, 3); i++)
+            for (int i = 0; i < blockCount; i++)
             {
                 int blockLength = position + BlockHeadLength <= bin.Length ? BitConverter.ToInt32(bin, position) : 0;
                 if (blockLength < BlockHeadLength)
