@@ -31,7 +31,7 @@ namespace FourthGenProtocolLib.Tests
         private static void Select(EquipmentConnectionMode mode, bool isPublicDevice, bool isBroadcast = false)
         {
             SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode = mode;
-            SelectedEquipmentManager.Instance.SelectedEquipmentList = isPublicDevice ? Cards : new List<AbstractEquipment>();
+            SelectedEquipmentManager.Instance.SelectedEquipmentList = isPublicDevice ? Cards : null;
             SelectedEquipmentManager.Instance.IsBroadcast = isPublicDevice && isBroadcast;
             SelectedEquipmentManager.Instance.IsPortMode = false;
         }
@@ -107,12 +107,12 @@ namespace FourthGenProtocolLib.Tests
             PackageRequestV4 package = new PackageRequestV4() { DataFour = new byte[] { 1 }, TagAddr = 0x3200, Length = 1 };
             Assert.Equal(PackageResult.ToolNotConnected, Accessor.SendBinData(package));
             Assert.Equal(PackageResult.ToolNotConnected, Accessor.SendBinData(package, false, null));
-            Assert.Equal(PackageResult.ToolNotConnected, Accessor.ReadData(package).State);
             foreach (EquipmentConnectionMode mode in new[] { EquipmentConnectionMode.NetSelfTestModeConfig, EquipmentConnectionMode.SerialSelfTestModeConfig })
             {
                 SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode = mode;
                 Assert.Equal(PackageResult.ToolNotConnected, Accessor.SendData(package));
                 Assert.Equal(PackageResult.ToolNotConnected, Accessor.SendData(package, false, null));
+                Assert.Equal(PackageResult.ToolNotConnected, Accessor.ReadData(package).State);
                 Assert.Equal(PackageResult.ToolNotConnected, Accessor.ReadData(package, false, null).State);
             }
         }

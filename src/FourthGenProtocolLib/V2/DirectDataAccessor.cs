@@ -81,7 +81,7 @@ namespace FourthGenProtocolLib
                     }
                     else
                     {
-                        abstractEquipment = SelectedEquipmentManager.Instance.SelectedEquipmentList.FirstOrDefault(r => r.OutputId == package.PortIndex &&
+                        abstractEquipment = SelectedEquipmentManager.Instance.SelectedEquipmentList?.FirstOrDefault(r => r.OutputId == package.PortIndex &&
                             r.Index == package.ScanBoardIndex);
                     }
                     NormalSingleton<PollingScannerLogic>.Instance.CheckOneScannerState(package.Timeout / 100 + 1, 100, 100, abstractEquipment);

@@ -298,6 +298,11 @@ namespace FourthGenProtocolLib
                 #region
                 if (isPublicDevice)
                 {
+                    if (SelectedEquipmentManager.Instance.SelectedEquipmentList == null || SelectedEquipmentManager.Instance.SelectedEquipmentList.Count == 0)
+                    {
+                        result.State = PackageResult.ToolNotConnected;
+                        return result;
+                    }
                     package.ScanBoardIndex = (int)SelectedEquipmentManager.Instance.SelectedEquipmentList[0].Index;
                     result = DirectDataAccessor.DirectRead(package);
                 }
