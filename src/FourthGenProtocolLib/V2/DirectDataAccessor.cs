@@ -34,12 +34,12 @@ namespace FourthGenProtocolLib
                 if (isPublic)
                 {
                     sendLen = NormalSingleton<FourthGenerationScanBoardAccessor>.Instance.SendDataWithOffsetAndDevice(package.DataFour,
-                   package.TagAddr, (ushort)package.ScanBoardIndex, 1024, (package.Timeout + package.SleepTime), "", Convert.ToByte(0), package.Offset);
+                   package.TagAddr, (ushort)package.ScanBoardIndex, 1024, (package.Timeout + package.SleepTime), "", 0, package.Offset);
                 }
                 else
                 {
                     sendLen = NormalSingleton<FourthGenerationScanBoardAccessor>.Instance.SendDataWithOffsetAndDeviceEx(package.DataFour,
-                  package.TagAddr, (ushort)package.ScanBoardIndex, 1024, (package.Timeout + package.SleepTime), "", Convert.ToByte(0), package.Offset);
+                  package.TagAddr, (ushort)package.ScanBoardIndex, 1024, (package.Timeout + package.SleepTime), "", 0, package.Offset);
                 }
                 if (!SelectedEquipmentManager.Instance.IsBroadcast)
                 {
@@ -55,12 +55,12 @@ namespace FourthGenProtocolLib
                 if (isPublic)
                 {
                     result = NormalSingleton<FourthGenerationScanBoardAccessor>.Instance.SendDataWithDevice(package.DataFour,
-                      package.TagAddr, (ushort)package.ScanBoardIndex, (package.Timeout + package.SleepTime), "", Convert.ToByte(0), true);
+                      package.TagAddr, (ushort)package.ScanBoardIndex, (package.Timeout + package.SleepTime), "", 0, true);
                 }
                 else
                 {
                     result = NormalSingleton<FourthGenerationScanBoardAccessor>.Instance.SendDataWithDeviceEx(package.DataFour,
-                    package.TagAddr, (ushort)package.ScanBoardIndex, (package.Timeout + package.SleepTime), "", Convert.ToByte(0));
+                    package.TagAddr, (ushort)package.ScanBoardIndex, (package.Timeout + package.SleepTime), "", 0);
                 }
             }
 

@@ -84,7 +84,7 @@ namespace FourthGenProtocolLib.Common
             if (block.AfterTimeout > 0)
             {
                 bs[22] = (byte)(block.AfterTimeout);
-                bs[23] = (byte)((byte)(block.AfterTimeout >> 8) | 0x80);
+                bs[23] = (byte)((block.AfterTimeout >> 8) | 0x80);
             }
             else
             {
