@@ -110,7 +110,7 @@ namespace FourthGenProtocolLib
             if (package.Offset != -1)
             {
                 int remain = package.Length % 16;
-                if (remain > 0 && package.Offset != -1)
+                if (remain > 0)
                 {
                     package.Length += (16 - remain);
                 }
