@@ -33,7 +33,6 @@ namespace FourthGenProtocolLib.Common
                     ms.Write(blockData, 0, blockData.Length);
                 }
                 tlvBinArray = ms.ToArray();
-                int tlvBinLen = tlvBinArray.Length;
                 //头部
                 tlvBinArray[0] = (byte)FileType;
                 tlvBinArray[1] = (byte)(FileType >> 8);
@@ -42,7 +41,7 @@ namespace FourthGenProtocolLib.Common
                 tlvBinArray[3] = (byte)blocks.Count;
                 tlvBinArray[4] = (byte)(blocks.Count >> 8);
                 //校验
-                ushort crc = CaculateCRC(tlvBinArray, 16, (tlvBinLen - 16), 0x5555);
+                ushort crc = CaculateCRC(tlvBinArray, 16, tlvBinArray.Length - 16, 0x5555);
                 tlvBinArray[12] = (byte)crc;
                 tlvBinArray[13] = (byte)(crc >> 8);
                 tlvBinArray[14] = 0;
