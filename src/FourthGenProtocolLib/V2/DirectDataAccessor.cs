@@ -4,7 +4,6 @@ using ProtocalLibComomon;
 using ProtocalLibComomon.Logic;
 using SI.ControllerMode.Equipment;
 using SI.ControllerNetworkLayer;
-using System;
 using System.Linq;
 using System.Threading;
 using Common.Log;
